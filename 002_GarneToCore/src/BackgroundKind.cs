@@ -12,4 +12,5 @@ public enum BackgroundKind
     Gradient,
     Shelf,
     None,
+    SystemGlass,
 }

@@ -94,47 +94,47 @@ public static class BarThemes
     /// </summary>
     public static readonly IReadOnlyList<BarTheme> Regular =
     [
-        new("native", "Native", ThemeBackground.Glass, opacity: 0.40, borderHex: null, borderWidth: 0,
-            glowHex: null, tabbedStrip: false, accentHex: null, separatorHex: null),
-        new("liquid", "Liquid Glass", ThemeBackground.Liquid(null, 0.25), opacity: 0.50, borderHex: null, borderWidth: 0,
-            glowHex: null, tabbedStrip: false, accentHex: null, separatorHex: null),
-        new("midnight", "Midnight", ThemeBackground.Frosted("#0B1020", 0.55), opacity: 0.40, borderHex: "#FFFFFF", borderWidth: 0.5,
-            glowHex: null, tabbedStrip: false, accentHex: null, separatorHex: "#FFFFFF"),
-        new("rocket", "Rocket", ThemeBackground.Gradient("#3A3F4B", "#0E1014", 0.82), opacity: 0.18, borderHex: "#8FB6FF", borderWidth: 1.0,
-            glowHex: "#4C8DFF", tabbedStrip: true, accentHex: "#7FB2FF", separatorHex: "#8FB6FF"),
-        new("aqua", "Aqua Shelf", ThemeBackground.Shelf("#F2F5FA", "#A9B4C2", 0.72), opacity: 0.08, borderHex: "#FFFFFF", borderWidth: 1.0,
-            glowHex: null, tabbedStrip: true, accentHex: "#5AC8FA", separatorHex: "#6B7280"),
-        new("neon", "Neon", ThemeBackground.Gradient("#0A0A12", "#000000", 0.88), opacity: 0.50, borderHex: "#FF2BD6", borderWidth: 1.5,
-            glowHex: "#00E5FF", tabbedStrip: false, accentHex: "#00E5FF", separatorHex: "#FF2BD6"),
-        new("canarinho", "Canarinho", ThemeBackground.Gradient("#FFDF00", "#009C3B", 0.85), opacity: 0.45, borderHex: "#002776", borderWidth: 1.5,
-            glowHex: null, tabbedStrip: false, accentHex: "#002776", separatorHex: "#002776"),
-        new("paper", "Paper", ThemeBackground.Gradient("#FFFFFF", "#F1F1EE", 0.96), opacity: 0.30, borderHex: "#D4D4D0", borderWidth: 1.0,
-            glowHex: null, tabbedStrip: false, accentHex: "#3F3F46", separatorHex: "#A1A1AA"),
-        new("floating", "Floating", ThemeBackground.None, opacity: 0.40, borderHex: null, borderWidth: 0,
-            glowHex: null, tabbedStrip: true, accentHex: null, separatorHex: null)
+        new("native", "Native", ThemeBackground.Glass, CornerRadiusScale: 0.40, BorderHex: null, BorderWidth: 0,
+            GlowHex: null, ShowsReflections: false, IndicatorHex: null, SeparatorHex: null),
+        new("liquid", "Liquid Glass", ThemeBackground.Liquid(null, 0.25), CornerRadiusScale: 0.50, BorderHex: null, BorderWidth: 0,
+            GlowHex: null, ShowsReflections: false, IndicatorHex: null, SeparatorHex: null),
+        new("midnight", "Midnight", ThemeBackground.Frosted("#0B1020", 0.55), CornerRadiusScale: 0.40, BorderHex: "#FFFFFF", BorderWidth: 0.5,
+            GlowHex: null, ShowsReflections: false, IndicatorHex: null, SeparatorHex: "#FFFFFF"),
+        new("rocket", "Rocket", ThemeBackground.Gradient("#3A3F4B", "#0E1014", 0.82), CornerRadiusScale: 0.18, BorderHex: "#8FB6FF", BorderWidth: 1.0,
+            GlowHex: "#4C8DFF", ShowsReflections: true, IndicatorHex: "#7FB2FF", SeparatorHex: "#8FB6FF"),
+        new("aqua", "Aqua Shelf", ThemeBackground.Shelf("#F2F5FA", "#A9B4C2", 0.72), CornerRadiusScale: 0.08, BorderHex: "#FFFFFF", BorderWidth: 1.0,
+            GlowHex: null, ShowsReflections: true, IndicatorHex: "#5AC8FA", SeparatorHex: "#6B7280"),
+        new("neon", "Neon", ThemeBackground.Gradient("#0A0A12", "#000000", 0.88), CornerRadiusScale: 0.50, BorderHex: "#FF2BD6", BorderWidth: 1.5,
+            GlowHex: "#00E5FF", ShowsReflections: false, IndicatorHex: "#00E5FF", SeparatorHex: "#FF2BD6"),
+        new("canarinho", "Canarinho", ThemeBackground.Gradient("#FFDF00", "#009C3B", 0.85), CornerRadiusScale: 0.45, BorderHex: "#002776", BorderWidth: 1.5,
+            GlowHex: null, ShowsReflections: false, IndicatorHex: "#002776", SeparatorHex: "#002776"),
+        new("paper", "Paper", ThemeBackground.Gradient("#FFFFFF", "#F1F1EE", 0.96), CornerRadiusScale: 0.30, BorderHex: "#D4D4D0", BorderWidth: 1.0,
+            GlowHex: null, ShowsReflections: false, IndicatorHex: "#3F3F46", SeparatorHex: "#A1A1AA"),
+        new("floating", "Floating", ThemeBackground.None, CornerRadiusScale: 0.40, BorderHex: null, BorderWidth: 0,
+            GlowHex: null, ShowsReflections: true, IndicatorHex: null, SeparatorHex: null)
     ];
 
     // Holiday skins.
     public static readonly IReadOnlyList<BarTheme> Seasonal =
     [
-        new("halloween", "Halloween", ThemeBackground.Gradient("#3B1A55", "#12081B", 0.92), opacity: 0.30, borderHex: "#FF8A1F", borderWidth: 1.0,
-            glowHex: null, tabbedStrip: false, accentHex: "#FF7A00", separatorHex: "#FF8A1F",
-            decoration: new ThemeDecoration(ParticleKind.Bats, EdgeCoverKind.Cobwebs, ["#FF7A00", "#FF9A1F", "#FFB347"], LightKind.Pumpkin, null, false)),
-        new("haunted-night", "Haunted Night", ThemeBackground.Gradient("#18302F", "#060E0F", 0.82), opacity: 0.40, borderHex: "#A8FFB8", borderWidth: 1.0,
-            glowHex: null, tabbedStrip: false, accentHex: "#A8FFB8", separatorHex: "#A8FFB8",
-            decoration: new ThemeDecoration(ParticleKind.Fog, EdgeCoverKind.Slime, ["#B8FF9E", "#D2B8FF"], LightKind.Ghost, null, false)),
+        new("halloween", "Halloween", ThemeBackground.Gradient("#3B1A55", "#12081B", 0.92), CornerRadiusScale: 0.30, BorderHex: "#FF8A1F", BorderWidth: 1.0,
+            GlowHex: null, ShowsReflections: false, IndicatorHex: "#FF7A00", SeparatorHex: "#FF8A1F",
+            Decoration: new ThemeDecoration(ParticleKind.Bats, EdgeCoverKind.Cobwebs, ["#FF7A00", "#FF9A1F", "#FFB347"], LightKind.Pumpkin, null, false)),
+        new("haunted-night", "Haunted Night", ThemeBackground.Gradient("#18302F", "#060E0F", 0.82), CornerRadiusScale: 0.40, BorderHex: "#A8FFB8", BorderWidth: 1.0,
+            GlowHex: null, ShowsReflections: false, IndicatorHex: "#A8FFB8", SeparatorHex: "#A8FFB8",
+            Decoration: new ThemeDecoration(ParticleKind.Fog, EdgeCoverKind.Slime, ["#B8FF9E", "#D2B8FF"], LightKind.Ghost, null, false)),
         // Candy Corn reuses the Pumpkin light kind.
-        new("candy-corn", "Candy Corn", ThemeBackground.Gradient("#FFF8EC", "#F5E5CC", 0.95), opacity: 0.35, borderHex: null, borderWidth: 0,
-            glowHex: null, tabbedStrip: false, accentHex: "#E8650F", separatorHex: "#E8650F",
-            decoration: new ThemeDecoration(ParticleKind.Leaves, EdgeCoverKind.Leaves, ["#F07C1A", "#8A4FB8", "#F07C1A", "#FFD23F"], LightKind.Pumpkin, null, true)),
-        new("christmas", "Christmas", ThemeBackground.Gradient("#1F5C3F", "#0B2B1D", 0.92), opacity: 0.30, borderHex: "#F2D27A", borderWidth: 1.0,
-            glowHex: null, tabbedStrip: false, accentHex: "#FF4B4B", separatorHex: "#F2D27A",
-            decoration: new ThemeDecoration(ParticleKind.Snow, EdgeCoverKind.Snow, ["#FF3B30", "#FFD60A", "#34C759", "#0A84FF"], LightKind.Bulb, null, false)),
-        new("snowy-night", "Snowy Night", ThemeBackground.Gradient("#1B2A4A", "#0A1226", 0.8), opacity: 0.40, borderHex: "#CFE3FF", borderWidth: 1.0,
-            glowHex: null, tabbedStrip: false, accentHex: "#CFE3FF", separatorHex: "#CFE3FF",
-            decoration: new ThemeDecoration(ParticleKind.Snow, EdgeCoverKind.Snow, ["#FFF4D6", "#FFE8A3"], LightKind.Bulb, null, false)),
-        new("candy-cane", "Candy Cane", ThemeBackground.Gradient("#FFFFFF", "#F3E9E9", 0.95), opacity: 0.35, borderHex: null, borderWidth: 0,
-            glowHex: null, tabbedStrip: false, accentHex: "#D7263D", separatorHex: "#D7263D",
-            decoration: new ThemeDecoration(ParticleKind.Snow, EdgeCoverKind.Snow, ["#D7263D", "#1E8E3E", "#D7263D", "#FFD60A"], LightKind.Bulb, "#D7263D", false))
+        new("candy-corn", "Candy Corn", ThemeBackground.Gradient("#FFF8EC", "#F5E5CC", 0.95), CornerRadiusScale: 0.35, BorderHex: null, BorderWidth: 0,
+            GlowHex: null, ShowsReflections: false, IndicatorHex: "#E8650F", SeparatorHex: "#E8650F",
+            Decoration: new ThemeDecoration(ParticleKind.Leaves, EdgeCoverKind.Leaves, ["#F07C1A", "#8A4FB8", "#F07C1A", "#FFD23F"], LightKind.Pumpkin, null, true)),
+        new("christmas", "Christmas", ThemeBackground.Gradient("#1F5C3F", "#0B2B1D", 0.92), CornerRadiusScale: 0.30, BorderHex: "#F2D27A", BorderWidth: 1.0,
+            GlowHex: null, ShowsReflections: false, IndicatorHex: "#FF4B4B", SeparatorHex: "#F2D27A",
+            Decoration: new ThemeDecoration(ParticleKind.Snow, EdgeCoverKind.Snow, ["#FF3B30", "#FFD60A", "#34C759", "#0A84FF"], LightKind.Bulb, null, false)),
+        new("snowy-night", "Snowy Night", ThemeBackground.Gradient("#1B2A4A", "#0A1226", 0.8), CornerRadiusScale: 0.40, BorderHex: "#CFE3FF", BorderWidth: 1.0,
+            GlowHex: null, ShowsReflections: false, IndicatorHex: "#CFE3FF", SeparatorHex: "#CFE3FF",
+            Decoration: new ThemeDecoration(ParticleKind.Snow, EdgeCoverKind.Snow, ["#FFF4D6", "#FFE8A3"], LightKind.Bulb, null, false)),
+        new("candy-cane", "Candy Cane", ThemeBackground.Gradient("#FFFFFF", "#F3E9E9", 0.95), CornerRadiusScale: 0.35, BorderHex: null, BorderWidth: 0,
+            GlowHex: null, ShowsReflections: false, IndicatorHex: "#D7263D", SeparatorHex: "#D7263D",
+            Decoration: new ThemeDecoration(ParticleKind.Snow, EdgeCoverKind.Snow, ["#D7263D", "#1E8E3E", "#D7263D", "#FFD60A"], LightKind.Bulb, "#D7263D", false))
     ];
 }

@@ -65,7 +65,7 @@ public static class DisplayWorkspaces
 
     /// <summary>Everything a workspace has anywhere, brought onto the display it is on.</summary>
     public static IReadOnlyList<long> Gather(IEnumerable<DisplayWindow> windows, Guid active) =>
-        windows.Where(w => !w.Minimized && !w.Parked && w.Owner is { } o && o != active)
+        windows.Where(w => !w.Minimized && !w.Parked && w.Owner is { } o && o == active)
                .Select(w => w.Handle)
                .ToList();
 

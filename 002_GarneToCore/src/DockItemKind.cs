@@ -11,4 +11,6 @@ public enum DockItemKind
     Separator,
     Spacer,
     Widget,
+    File,
+    Url,
 }

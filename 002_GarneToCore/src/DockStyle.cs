@@ -174,10 +174,9 @@ public sealed class DockStyle
             // Unset keeps the old margin; clamped here so a value crafted by hand
             // cannot float the bar off the screen or fold it into itself.
             BottomSpace = Math.Clamp(BottomSpace ?? Math.Round(iconSize * 0.0625), 0, MaxBottomSpace),
+            // The same formula and floor as the third constructor argument.
+            IndicatorSize = Math.Max(Math.Round(iconSize * 0.0625), 3),
         };
-        // Set after construction, using the same formula and floor as the third constructor
-        // argument.
-        metrics.IndicatorSize = Math.Max(Math.Round(iconSize * 0.0625), 3);
         return metrics;
     }
 

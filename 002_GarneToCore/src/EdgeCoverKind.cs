@@ -10,4 +10,6 @@ public enum EdgeCoverKind
     Cobwebs,
     Slime,
     Leaves,
+    Santa,
+    Halo,
 }

@@ -1,14 +1,5 @@
 namespace GarneTo.Core;
 
-public enum DockItemKind
-{
-    App,
-    Folder,
-    Separator,
-    Spacer,
-    Widget
-}
-
 public sealed record DockItem(
     DockItemKind Kind,
     string Target,

@@ -16,6 +16,14 @@ public sealed record ThemeDecoration(
     string? Stripes = null,
     bool Candies = false)
 {
+    /// <summary>
+    /// Settable, so <see cref="BarThemes.Customized"/> can clear one part on its own copy of a
+    /// catalogue decoration.
+    /// </summary>
+    public ParticleKind? Particles { get; set; } = Particles;
+    public EdgeCoverKind? EdgeCover { get; set; } = EdgeCover;
+    public IReadOnlyList<string>? Lights { get; set; } = Lights;
+
     /// <summary>The bulb colours; empty when the theme brings none.</summary>
     public IReadOnlyList<string> LightColours => Lights ?? Array.Empty<string>();
 

@@ -1,9 +1,5 @@
 namespace GarneTo.Core;
 
-/// <summary>What a pinned item is. Everything on the bar is one of these; the kind decides how it
-/// launches and which right-click affordances it offers.</summary>
-public enum DockItemKind { App, File, Url, Folder, Separator }
-
 /// <summary>
 /// A named, colored group of dock items — the file‑organizer concept: five projects, five
 /// workspaces, and the bar shows one of them at a time. One workspace is active; its items

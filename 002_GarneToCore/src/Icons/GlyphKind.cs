@@ -28,4 +28,7 @@ public enum GlyphKind
     /// name in the renderer's own system pack — shown by name rather than by its
     /// opaque id.</summary>
     PackIcon,
+
+    /// <summary>No glyph yet: a fresh design draws nothing until one is picked.</summary>
+    Empty,
 }
