@@ -1,3 +1,5 @@
+using System.IO;
+
 namespace GarneTo.App.Widgets;
 
 /// <summary>Rescans a folder at most every few seconds so the widget stays cheap.</summary>
