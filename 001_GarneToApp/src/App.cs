@@ -2,7 +2,6 @@ using System.IO;
 using System.Windows;
 using GarneTo.App.Dock;
 using GarneTo.App.Icons;
-using GarneTo.App.Ui;
 using GarneTo.Core;
 
 namespace GarneTo.App;
@@ -20,7 +19,15 @@ internal sealed class App : Application
     public static new App Current => (App)Application.Current;
 
     public Preferences Settings { get; } = Preferences.Load(Path.Combine(DataFolder, "preferences.json"));
-    public DockView Dock { get; } = new(new WorkspaceStore(Path.Combine(DataFolder, "workspaces.json")));
+    public DockView Dock { get; }
+
+    App()
+    {
+        // The dock is a window, so it is made once the application exists.
+        Dock = new DockView(this, new WorkspaceStore(Path.Combine(DataFolder, "workspaces.json")));
+        // The hidden preview strip is a window too; only the dock's going ends the program.
+        ShutdownMode = ShutdownMode.OnMainWindowClose;
+    }
 
     [STAThread]
     static void Main()
@@ -31,6 +38,6 @@ internal sealed class App : Application
         var catalog = new Thread(AppCatalog.Load) { IsBackground = true };
         catalog.SetApartmentState(ApartmentState.STA);
         catalog.Start();
-        app.Run(new SettingsWindow(app));
+        app.Run(app.Dock);
     }
 }

@@ -42,14 +42,8 @@ internal sealed class PreviewWindow : Window
     protected override void OnSourceInitialized(EventArgs e)
     {
         base.OnSourceInitialized(e);
-        var handle = new WindowInteropHelper(this).Handle;
-        // A transparent composition background lets the glass show through the canvas.
-        if (HwndSource.FromHwnd(handle)?.CompositionTarget is { } target)
-            target.BackgroundColor = Colors.Transparent;
-        Win32.MakeToolWindow(handle);
         // The preview sits over arbitrary content, so the strip is glass itself.
-        Glass.Apply(handle, _theme.GlassTint, true);
-        Glass.RoundCorners(handle);
+        Glass.Dress(this, _theme.GlassTint);
     }
 
     public void Present(IReadOnlyList<AppWindow> windows, BitmapSource? icon, double anchorX, double bottom,

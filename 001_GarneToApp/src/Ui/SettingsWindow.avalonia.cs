@@ -194,9 +194,9 @@ internal sealed partial class SettingsWindow : Window
         }
     }
 
-    string TileName(DockItem item) => item.Kind switch
+    internal static string TileName(DockItem item) => item.Kind switch
     {
-        DockItemKind.Widget when Guid.TryParse(item.Target, out var id) && _host.Dock.Widget(id) is { } w => w.Name,
+        DockItemKind.Widget when Guid.TryParse(item.Target, out var id) && App.Current.Dock.Widget(id) is { } w => w.Name,
         DockItemKind.Widget => Loc.T("Widget"),
         _ when item.Target == "|launcher" => Loc.T("Start"),
         _ => item.Title ?? ShellName(item.Target),
@@ -205,7 +205,7 @@ internal sealed partial class SettingsWindow : Window
     /// <summary>The icon a target resolves to in the Dock — the same artwork the Dock will
     /// draw: an override wins outright; otherwise the shell's (catalog cache first, the shell
     /// itself for anything not catalogued).</summary>
-    static BitmapSource? ItemIcon(string target)
+    internal static BitmapSource? ItemIcon(string target)
     {
         if (IconOverrides.Shared.Image(target) is { } forced) return forced;
         // A null result is stored too, so a target with no icon is not looked up again. The
