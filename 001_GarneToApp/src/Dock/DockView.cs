@@ -116,6 +116,8 @@ internal sealed class DockView : Window
         _tiles.Orientation = style.IsVertical ? Orientation.Vertical : Orientation.Horizontal;
         _tiles.Children.Clear();
         _widgets.Clear();
+        // The hovered tile is gone with the others.
+        _hovered = null;
         var items = _set.Active.Items;
         var firstFolder = items.FindIndex(i => i.Kind == DockItemKind.Folder);
         for (var i = 0; i < items.Count; i++)

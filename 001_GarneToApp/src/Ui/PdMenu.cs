@@ -12,7 +12,7 @@ internal static class PdMenu
 
     /// <summary>Adds an item that runs <paramref name="onClick"/>. <paramref name="shortcut"/> is
     /// shown at the item's end, a disabled item is greyed out, and a checked one carries a tick.</summary>
-    public static MenuItem Item(ContextMenu menu, string text, string glyph, Action onClick,
+    public static void Item(ContextMenu menu, string text, string glyph, Action onClick,
         string? shortcut = null, bool enabled = true, bool isChecked = false)
     {
         var item = new MenuItem
@@ -25,6 +25,5 @@ internal static class PdMenu
         };
         item.Click += (_, _) => onClick();
         menu.Items.Add(item);
-        return item;
     }
 }

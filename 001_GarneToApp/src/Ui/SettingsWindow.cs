@@ -119,7 +119,7 @@ internal sealed partial class SettingsWindow
         var dialog = new OpenFileDialog
         {
             Title = Loc.T("Add an app"),
-            Filter = Loc.T("Programs and shortcuts") + "|*.exe;*.lnk;*.appref-ms;*.url",
+            Filter = Loc.T("Programs and shortcuts") + "|*.exe;*.lnk",
         };
         if (dialog.ShowDialog(this) != true) return;
         // Pinned on a copy, so the dock only changes through SetItems.
