@@ -98,11 +98,11 @@ internal sealed class PreviewWindow : Window
                 Top = Math.Clamp(bottom - contentHeight / 2, work.Top + 4, work.Bottom - contentHeight - 4);
                 break;
             case DockEdge.Top:
-                Left = Math.Clamp(anchorX - contentWidth / 2, work.Left + 4, work.Right - contentWidth - 4);
+                Left = Math.Clamp(anchorX - contentWidth / 2, work.Left + 4, Math.Max(work.Left + 4, work.Right - contentWidth - 4));
                 Top = bottom;
                 break;
             default:
-                Left = Math.Clamp(anchorX - contentWidth / 2, work.Left + 4, work.Right - contentWidth - 4);
+                Left = Math.Clamp(anchorX - contentWidth / 2, work.Left + 4, Math.Max(work.Left + 4, work.Right - contentWidth - 4));
                 Top = bottom - contentHeight;
                 break;
         }
