@@ -5,7 +5,7 @@ using GarneTo.Core.Icons;
 // prints every workspace with the icon keys of its apps.
 if (args.Length is < 1 or > 2)
 {
-    Console.Error.WriteLine("usage: dotnet run --project 002_GarneToCore/example -- <workspaces file> [target]");
+    Console.Error.WriteLine("usage: dotnet run --project GarneTo.Core/example -- <workspaces file> [target]");
     return 2;
 }
 
