@@ -12,7 +12,7 @@ public sealed class DockStyle
     public const double MinIconSize = 32;
     public const double MaxIconSize = 96;
     public const double DefaultIconSize = 52;
-    public string ThemeId { get; set; } = "native";
+    public string ThemeId { get; set; } = BarThemes.DefaultId;
 
     /// <summary>
     /// What the user has done to each theme, keyed by the theme's id. A
@@ -22,10 +22,7 @@ public sealed class DockStyle
     /// overrides that, once per theme.
     /// </summary>
     public Dictionary<string, ThemeCustomization> ThemeCustomizations { get; set; } = [];
-    /// <summary>
-    /// Kept equal to DefaultIconSize.
-    /// </summary>
-    public double IconSize { get; set; } = 52;
+    public double IconSize { get; set; } = DefaultIconSize;
     public IconShape IconShape { get; set; } = IconShape.Plates;
     public HoverEffect HoverEffect { get; set; } = HoverEffect.Scale;
     /// <summary>
@@ -163,7 +160,7 @@ public sealed class DockStyle
             iconSize,
             HoverEffect switch
             {
-                HoverEffect.Scale => Math.Round(iconSize * Math.Clamp(HoverScale, 1.0, MaxHoverScale)),
+                HoverEffect.Scale => Math.Round(iconSize * Math.Clamp(HoverScale, MinHoverScale, MaxHoverScale)),
                 HoverEffect.Magnify => Math.Min(Math.Round(iconSize * 1.6), 128),
                 _ => iconSize,
             },
@@ -182,8 +179,5 @@ public sealed class DockStyle
 
     /// <summary>Past this the dock is all bar and no dock.</summary>
     public const double MaxBottomSpace = 24;
-    /// <summary>
-    /// MinHoverScale is not referenced here; Metrics clamps against the literal 1.0.
-    /// </summary>
     public const double MinHoverScale = 1.0, MaxHoverScale = 1.5;
 }

@@ -167,14 +167,14 @@ internal sealed partial class SettingsWindow : Window
                 };
             case DockItemKind.App:
             case DockItemKind.Folder:
-                var launcher = item.Kind == DockItemKind.App && item.Target == "|launcher";
+                var launcher = item.Kind == DockItemKind.App && item.Target == DockItem.LauncherTarget;
                 if (launcher)
                 {
                     // The launcher tile is left out entirely when the dock hides it.
                     if (!_host.Settings.Dock.ShowsLauncher) return null;
                     return new Image
                     {
-                        Source = IconOverrides.Shared.Image("|launcher") ?? DockView.LauncherIcon,
+                        Source = IconOverrides.Shared.Image(DockItem.LauncherTarget) ?? DockView.LauncherIcon,
                         Width = PreviewIcon,
                         Height = PreviewIcon,
                     };
@@ -198,7 +198,7 @@ internal sealed partial class SettingsWindow : Window
     {
         DockItemKind.Widget when Guid.TryParse(item.Target, out var id) && App.Current.Dock.Widget(id) is { } w => w.Name,
         DockItemKind.Widget => Loc.T("Widget"),
-        _ when item.Target == "|launcher" => Loc.T("Start"),
+        _ when item.Target == DockItem.LauncherTarget => Loc.T("Start"),
         _ => item.Title ?? ShellName(item.Target),
     };
 
