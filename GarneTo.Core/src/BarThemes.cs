@@ -53,7 +53,7 @@ public static class BarThemes
 
         // When a toggle is forced on for a preset that has no colour of its own, a built-in
         // default colour is used: white for the border, cyan for the glow.
-        var customized = theme with
+        return theme with
         {
             Background = CustomizedBackground(theme.Background, custom),
             BorderHex = border ? custom.BorderHex ?? theme.BorderHex ?? "#FFFFFF" : null,
@@ -64,7 +64,6 @@ public static class BarThemes
             SeparatorHex = custom.SeparatorHex ?? theme.SeparatorHex,
             Decoration = decoration
         };
-        return customized;
     }
 
     /// <summary>Troca as cores/transparência da textura do preset, preservando-lhe o processamento.</summary>

@@ -156,7 +156,7 @@ public sealed class DockStyle
         // rather than at 1: a screen that indulges the width→size loop can return a grant
         // of 1–3, and Math.Round(1.49) would hand an icon size of 1 to the whole dock.
         var iconSize = fitIconSize is { } fit && fit < raw ? Math.Round(Math.Max(fit, DockFit.MinimumIconSize)) : raw;
-        var metrics = new DockMetrics(
+        return new DockMetrics(
             iconSize,
             HoverEffect switch
             {
@@ -174,7 +174,6 @@ public sealed class DockStyle
             // The same formula and floor as the third constructor argument.
             IndicatorSize = Math.Max(Math.Round(iconSize * 0.0625), 3),
         };
-        return metrics;
     }
 
     /// <summary>Past this the dock is all bar and no dock.</summary>

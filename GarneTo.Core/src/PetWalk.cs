@@ -129,8 +129,7 @@ public sealed class PetWalk
             }
             else
             {
-                var stoppingPoint = _target ?? PickTarget(room);
-                _target = stoppingPoint;
+                _target ??= PickTarget(room);
                 var speed = pace.Gait == PetGait.Running ? RunSpeed : WalkSpeed;
                 var toTarget = _target.Value - Position;
                 FacesLeft = toTarget < 0;

@@ -269,12 +269,11 @@ internal sealed partial class SettingsWindow : Window
                     Children = { new ScaleTransform(1.08, 1.08), new TranslateTransform() },
                 };
             }
-            var at = e.GetPosition(row);
             var ghost = (TranslateTransform)((TransformGroup)element.RenderTransform).Children[1];
-            ghost.X = at.X - start.X;
-            ghost.Y = at.Y - start.Y;
+            ghost.X = p.X - start.X;
+            ghost.Y = p.Y - start.Y;
             // Pulling it off the dock is how removal is said.
-            removing = Math.Abs(at.Y - start.Y) > 46;
+            removing = Math.Abs(p.Y - start.Y) > 46;
             element.Opacity = removing ? 0.35 : 1;
 
             // The dragged tile's center decides the slot among its section's tiles.
