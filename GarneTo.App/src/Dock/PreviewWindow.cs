@@ -55,7 +55,7 @@ internal sealed class PreviewWindow : Window
         var hwnd = new WindowInteropHelper(this).Handle;
         // Position on the dock's monitor first, then work in DIPs.
         var monitor = Monitors.At((int)anchorX, (int)bottom); // still device pixels here
-        Native.Monitors.MoveOnto(this, monitor);
+        Monitors.MoveOnto(this, monitor);
         anchorX /= VisualTreeHelper.GetDpi(this).DpiScaleX;
         bottom /= VisualTreeHelper.GetDpi(this).DpiScaleX;
         // Every call re-registers thumbnails, so the previous set must be released first or it

@@ -73,8 +73,7 @@ public sealed record IconGalleryItem(
     /// 0.
     /// </summary>
     private static List<long> Numbers(string version) =>
-        System.Text.RegularExpressions.Regex
-            .Matches(version, @"\d+")
+        Regex.Matches(version, @"\d+")
             .Select(m => long.TryParse(m.Value, out var number) ? number : 0L)
             .ToList();
 
