@@ -59,9 +59,9 @@ public static class DisplayWorkspaces
     public static IEnumerable<(long Handle, Guid Workspace)> Strays(
         IEnumerable<DisplayWindow> windows, Func<string, Guid> shownOn) =>
         windows.Where(w => !w.Minimized && !w.Parked)
-               .Select(w => (w.Handle, Monitor: shownOn(w.Monitor), w.Owner))
-               .Where(w => w.Owner != w.Monitor)
-               .Select(w => (w.Handle, w.Monitor));
+               .Select(w => (w.Handle, Shown: shownOn(w.Monitor), w.Owner))
+               .Where(w => w.Owner != w.Shown)
+               .Select(w => (w.Handle, w.Shown));
 
     /// <summary>Everything a workspace has anywhere, brought onto the display it is on.</summary>
     public static IReadOnlyList<long> Gather(IEnumerable<DisplayWindow> windows, Guid active) =>

@@ -287,9 +287,9 @@ internal sealed partial class SettingsWindow : Window
             {
                 if (i == from) continue;
                 var other = section[i].Element;
-                var at2 = other.TranslatePoint(new Point(other.ActualWidth / 2, 0), row).X
+                var home = other.TranslatePoint(new Point(other.ActualWidth / 2, 0), row).X
                     - ((TranslateTransform)other.RenderTransform).X; // home slot, not the slid position
-                if (center > at2) to++;
+                if (center > home) to++;
             }
             // While removing, the tile counts as staying put, so its neighbours slide back to
             // their home slots.

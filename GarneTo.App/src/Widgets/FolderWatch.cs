@@ -5,21 +5,21 @@ namespace GarneTo.App.Widgets;
 /// <summary>Rescans a folder at most every few seconds so the widget stays cheap.</summary>
 internal sealed class FolderWatch
 {
-    readonly Func<string> path;
-    readonly string pattern;
+    readonly Func<string> _folder;
+    readonly string _pattern;
     List<string> _files = new();
     DateTime _at;
     DateTime _seen;
 
     public FolderWatch(Func<string> folder, string pattern)
     {
-        path = folder;
-        this.pattern = pattern;
+        _folder = folder;
+        _pattern = pattern;
         // Files already present at construction do not count as new.
         _seen = DateTime.Now;
     }
 
-    public string Path => path();
+    public string Path => _folder();
     /// <summary>Files that arrived since the widget was last viewed.</summary>
     public int NewCount { get; private set; }
 
@@ -40,7 +40,7 @@ internal sealed class FolderWatch
                 var info = new DirectoryInfo(Path);
                 // A missing folder gives an empty list instead of throwing.
                 var recent = !info.Exists ? new List<FileInfo>()
-                    : info.EnumerateFiles(pattern)
+                    : info.EnumerateFiles(_pattern)
                         .Where(f => !f.Attributes.HasFlag(FileAttributes.Hidden)
                                     && f.Extension is not (".crdownload" or ".tmp" or ".part"))
                         .Where(f => f.Name != "desktop.ini")

@@ -127,10 +127,10 @@ public static class AppIdentity
         {
             // The concepts are keyed once per row and the same array is shared by all of that
             // row's members; a concept that keys to "" is left out.
-            var ks = concepts.Select(IconPack.Key).Where(k => k.Length > 0).ToArray();
+            var conceptKeys = concepts.Select(IconPack.Key).Where(k => k.Length > 0).ToArray();
             // TryAdd leaves the earlier row in place when a later row names a member with the same
             // key, so row order decides which concept list a shared name gets.
-            foreach (var member in members) map.TryAdd(IconPack.Key(member), ks);
+            foreach (var member in members) map.TryAdd(IconPack.Key(member), conceptKeys);
         }
         return map;
     }
