@@ -1,6 +1,5 @@
 using System.IO;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 using GarneTo.App.Ui;
 using GarneTo.Core;
 
@@ -9,12 +8,6 @@ namespace GarneTo.App;
 /// <summary>The user's preferences, read from preferences.json in the same form as the workspaces file.</summary>
 internal sealed class Preferences
 {
-    static readonly JsonSerializerOptions Options = new()
-    {
-        PropertyNamingPolicy = JsonNamingPolicy.CamelCase,
-        Converters = { new JsonStringEnumConverter(JsonNamingPolicy.CamelCase) },
-    };
-
     public DockStyle Dock { get; set; } = new();
 
     /// <summary>The saved preferences; the defaults when the file is missing or unreadable.</summary>
@@ -22,7 +15,7 @@ internal sealed class Preferences
     {
         try
         {
-            return JsonSerializer.Deserialize<Preferences>(File.ReadAllText(path), Options) ?? new();
+            return JsonSerializer.Deserialize<Preferences>(File.ReadAllText(path), WorkspaceStore.Options) ?? new();
         }
         catch (Exception e) when (e is IOException or UnauthorizedAccessException or JsonException)
         {

@@ -9,9 +9,9 @@ public sealed class WorkspaceStore
 {
     /// <summary>
     /// Camel-case names and enums written as camel-case strings; a file written with other options
-    /// would not read back the same.
+    /// would not read back the same. Public, so the App's preferences file is read the same way.
     /// </summary>
-    static readonly JsonSerializerOptions Options = new()
+    public static readonly JsonSerializerOptions Options = new()
     {
         WriteIndented = true,
         PropertyNamingPolicy = JsonNamingPolicy.CamelCase,
